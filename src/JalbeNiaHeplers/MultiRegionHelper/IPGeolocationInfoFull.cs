@@ -1,0 +1,11 @@
+using EVBERA.Geolocation;
+
+namespace EVBERA.JalbeNia.MultiRegionHelper
+{
+    public class IPGeolocationInfoFull : IPGeolocationInfo
+    {
+        public RegionDbEntity regionDbEntity { get; set; }
+        public string Lang { get; set; }
+        public string CountryCallingCodeKey { get; set; }
+    }
+}

@@ -1,0 +1,137 @@
+using System.Configuration;
+using System.Linq;
+using System.Xml.Linq;
+using EVBERA.Geolocation;
+using log4net;
+
+namespace EVBERA.JalbeNia.MultiRegionHelper
+{
+    public class MultiRegionHelper
+    {
+        protected readonly ILog _log = LogManager.GetLogger("EVBERA.MultiRegionHelper");
+
+        private static MultiRegionHelper _regionDbIdHelper = new MultiRegionHelper();
+
+        public static MultiRegionHelper Instance
+        {
+            get
+            {
+                return _regionDbIdHelper;
+            }
+        }
+
+        public RegionDbEntity GetRegionDbEntityByDbKey(string dbKey)
+        {
+            var key = string.IsNullOrEmpty(dbKey) ? Constants.baseMapKeyString : Constants.baseMapKeyString+"."+dbKey;
+            var region = ConfigurationManager.AppSettings[key];
+            if (string.IsNullOrEmpty(region))
+            {
+                _log.DebugFormat("GetRegionDbEntityByDbKey. Can't find entity of region db with key = {0}", dbKey);
+
+                return Constants.DefaultRegionDbEntity;
+            }
+
+            var domain = Constants.BaseHost + "." + region;
+            var dbConnectionStringKey = Constants.baseDbConnKeyString + "." + region;
+            var res = new RegionDbEntity(dbKey, region, dbConnectionStringKey, domain);
+
+            return res;
+        }
+
+        public string GetRegionKey()
+        {
+            var ipGeo = new GeolocationHelper("jalbenia").GetIPGeolocationFromHttpContext();
+            if (ipGeo != null)
+            {
+                return ipGeo.Key;
+            }
+
+            return string.Empty;
+        }
+
+        public RegionDbEntity GetRegionDbEntityByRegionKey(string regionKey)
+        {
+            var dbKey = GetDbKeyByRegionKey(regionKey);
+            var res = GetRegionDbEntityByDbKey(dbKey);
+
+            return res;
+        }
+
+        public IPGeolocationInfoFull GetIPGeolocationInfoFull()
+        {
+            var ipGeo = new GeolocationHelper("jalbenia").GetIPGeolocationFromHttpContext();
+
+            if (ipGeo == null)
+            {
+                return Constants.DefaultIPGeolocationInfo;
+            }
+
+            var res = new IPGeolocationInfoFull
+            {
+                Key = ipGeo.Key,
+                City = ipGeo.City,
+                IPStart = ipGeo.IPStart,
+                IPEnd = ipGeo.IPEnd,
+                TimezoneName = ipGeo.TimezoneName,
+                TimezoneOffset = ipGeo.TimezoneOffset,
+                regionDbEntity = null,
+                Lang = "",
+                CountryCallingCodeKey = ""
+            };
+            this.SetFieldsFromXML(ref res);
+
+            return res;
+        }
+
+        #region with old xml
+
+        private string GetDbKeyByRegionKey(string regionKey)
+        {
+            var defaultDBKey = Constants.DefaultRegionDbEntity.DbConnectionStringKey;
+            var res = defaultDBKey;
+
+            var path = System.IO.Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/App_Data/"), "region.dbids.xml");
+
+            var xdoc = XDocument.Load(path);
+
+            var person = xdoc.Root.Elements().SingleOrDefault(e => e.Attribute("name").Value == regionKey);
+            if (person == null)
+            {
+                res = defaultDBKey;
+            }
+            else
+            {
+                res = person.Attribute("mappedTo") != null ? person.Attribute("mappedTo").Value.ToString() : defaultDBKey;
+            }
+            _log.DebugFormat("GetDbKeyByRegionKey. dbKey = {0}", res);
+
+            return res;
+        }
+
+        private void SetFieldsFromXML(ref IPGeolocationInfoFull ipGeo)
+        {
+            var path = System.IO.Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/App_Data/"), "region.dbids.xml");
+
+            var xdoc = XDocument.Load(path);
+
+            var regionKey = ipGeo.Key;
+            var person = xdoc.Root.Elements().SingleOrDefault(e => e.Attribute("name").Value == regionKey);
+            if (person == null)
+            {
+                ipGeo.regionDbEntity = Constants.DefaultRegionDbEntity;
+            }
+            else
+            {
+                string dbKey = person.Attribute("mappedTo") != null ? person.Attribute("mappedTo").Value.ToString() : Constants.DefaultRegionDbEntity.DbConnectionStringKey;
+                _log.Debug("SetFieldsFromXML. dbKey = " + dbKey);
+
+                ipGeo.regionDbEntity = GetRegionDbEntityByDbKey(dbKey);
+
+                ipGeo.Lang = person.Attribute("lang") != null ? person.Attribute("lang").Value.ToString() : string.Empty;
+                ipGeo.CountryCallingCodeKey = person.Attribute("countryCallingCodeKey") != null ? person.Attribute("countryCallingCodeKey").Value.ToString() : string.Empty;
+            }
+        }
+
+        #endregion
+    }
+}
