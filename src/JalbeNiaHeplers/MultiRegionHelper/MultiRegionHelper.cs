@@ -32,7 +32,7 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
             }
 
             var domain = Constants.BaseHost + "." + region;
-            var dbConnectionStringKey = Constants.baseDbConnKeyString + "." + region;
+            var dbConnectionStringKey = region == Constants.BaseHostingRegion ? Constants.baseDbConnKeyString : Constants.baseDbConnKeyString + "." + region;
             var res = new RegionDbEntity(dbKey, region, dbConnectionStringKey, domain);
 
             return res;
