@@ -69,7 +69,7 @@ namespace EVBERA.JalbeNia.MultiRegionHelper.Example
 
         public static string Describe(RegionDbEntity entity)
         {
-            return string.Format("key '{0}', region '{1}', connection '{2}', domain '{3}'", entity.RegionDbKey, entity.HostingRegion, entity.DbConnectionStringKey, entity.Domain);
+            return string.Format("[{0}] {1}, {2}, {3}", entity.RegionDbKey, entity.HostingRegion, entity.DbConnectionStringKey, entity.Domain);
         }
     }
 }
