@@ -40,7 +40,7 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
 
         public string GetRegionKey()
         {
-            var ipGeo = new GeolocationHelper("jalbenia").GetIPGeolocationFromHttpContext();
+            var ipGeo = new GeolocationHelper(Constants.DatabaseId).GetIPGeolocationFromHttpContext();
             if (ipGeo != null)
             {
                 return ipGeo.Key;
@@ -59,7 +59,7 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
 
         public IPGeolocationInfoFull GetIPGeolocationInfoFull()
         {
-            var ipGeo = new GeolocationHelper("jalbenia").GetIPGeolocationFromHttpContext();
+            var ipGeo = new GeolocationHelper(Constants.DatabaseId).GetIPGeolocationFromHttpContext();
 
             if (ipGeo == null)
             {
