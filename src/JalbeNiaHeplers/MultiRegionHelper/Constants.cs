@@ -51,8 +51,8 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
             get
             {
                 var regDbs = new System.Collections.Generic.List<RegionDbEntity>();
-                var reg2 = ConfigurationManager.AppSettings.AllKeys.Where(n => n.StartsWith(baseMapKeyString));
-                foreach (var key in reg2)
+                var regionMapKeys = ConfigurationManager.AppSettings.AllKeys.Where(n => n.StartsWith(baseMapKeyString));
+                foreach (var key in regionMapKeys)
                 {
                     var regionKey = key.Substring(baseMapKeyString.Length).TrimStart('.');
                     var region = ConfigurationManager.AppSettings[key].ToString();

@@ -94,14 +94,14 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
 
             var xdoc = XDocument.Load(path);
 
-            var person = xdoc.Root.Elements().SingleOrDefault(e => e.Attribute("name").Value == regionKey);
-            if (person == null)
+            var regionElement = xdoc.Root.Elements().SingleOrDefault(e => e.Attribute("name").Value == regionKey);
+            if (regionElement == null)
             {
                 res = defaultDBKey;
             }
             else
             {
-                res = person.Attribute("mappedTo") != null ? person.Attribute("mappedTo").Value.ToString() : defaultDBKey;
+                res = regionElement.Attribute("mappedTo") != null ? regionElement.Attribute("mappedTo").Value.ToString() : defaultDBKey;
             }
             _log.DebugFormat("GetDbKeyByRegionKey. dbKey = {0}", res);
 
@@ -115,20 +115,20 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
             var xdoc = XDocument.Load(path);
 
             var regionKey = ipGeo.Key;
-            var person = xdoc.Root.Elements().SingleOrDefault(e => e.Attribute("name").Value == regionKey);
-            if (person == null)
+            var regionElement = xdoc.Root.Elements().SingleOrDefault(e => e.Attribute("name").Value == regionKey);
+            if (regionElement == null)
             {
                 ipGeo.regionDbEntity = Constants.DefaultRegionDbEntity;
             }
             else
             {
-                string dbKey = person.Attribute("mappedTo") != null ? person.Attribute("mappedTo").Value.ToString() : Constants.DefaultRegionDbEntity.DbConnectionStringKey;
+                string dbKey = regionElement.Attribute("mappedTo") != null ? regionElement.Attribute("mappedTo").Value.ToString() : Constants.DefaultRegionDbEntity.DbConnectionStringKey;
                 _log.Debug("SetFieldsFromXML. dbKey = " + dbKey);
 
                 ipGeo.regionDbEntity = GetRegionDbEntityByDbKey(dbKey);
 
-                ipGeo.Lang = person.Attribute("lang") != null ? person.Attribute("lang").Value.ToString() : string.Empty;
-                ipGeo.CountryCallingCodeKey = person.Attribute("countryCallingCodeKey") != null ? person.Attribute("countryCallingCodeKey").Value.ToString() : string.Empty;
+                ipGeo.Lang = regionElement.Attribute("lang") != null ? regionElement.Attribute("lang").Value.ToString() : string.Empty;
+                ipGeo.CountryCallingCodeKey = regionElement.Attribute("countryCallingCodeKey") != null ? regionElement.Attribute("countryCallingCodeKey").Value.ToString() : string.Empty;
             }
         }
 
