@@ -55,7 +55,7 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
                 foreach (var key in regionMapKeys)
                 {
                     var regionKey = key.Substring(baseMapKeyString.Length).TrimStart('.');
-                    var region = ConfigurationManager.AppSettings[key].ToString();
+                    var region = ConfigurationManager.AppSettings[key];
                     regDbs.Add(new RegionDbEntity(regionKey, region, region == BaseHostingRegion ? baseDbConnKeyString : (baseDbConnKeyString + "." + region), BaseHost + "." + region));
                 }
                 return regDbs;

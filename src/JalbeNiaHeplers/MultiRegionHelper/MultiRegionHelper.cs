@@ -101,7 +101,7 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
             }
             else
             {
-                res = regionElement.Attribute("mappedTo") != null ? regionElement.Attribute("mappedTo").Value.ToString() : defaultDBKey;
+                res = regionElement.Attribute("mappedTo") != null ? regionElement.Attribute("mappedTo").Value : defaultDBKey;
             }
             _log.DebugFormat("GetDbKeyByRegionKey. dbKey = {0}", res);
 
@@ -122,13 +122,13 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
             }
             else
             {
-                string dbKey = regionElement.Attribute("mappedTo") != null ? regionElement.Attribute("mappedTo").Value.ToString() : Constants.DefaultRegionDbEntity.DbConnectionStringKey;
+                string dbKey = regionElement.Attribute("mappedTo") != null ? regionElement.Attribute("mappedTo").Value : Constants.DefaultRegionDbEntity.DbConnectionStringKey;
                 _log.Debug("SetFieldsFromXML. dbKey = " + dbKey);
 
                 ipGeo.regionDbEntity = GetRegionDbEntityByDbKey(dbKey);
 
-                ipGeo.Lang = regionElement.Attribute("lang") != null ? regionElement.Attribute("lang").Value.ToString() : string.Empty;
-                ipGeo.CountryCallingCodeKey = regionElement.Attribute("countryCallingCodeKey") != null ? regionElement.Attribute("countryCallingCodeKey").Value.ToString() : string.Empty;
+                ipGeo.Lang = regionElement.Attribute("lang") != null ? regionElement.Attribute("lang").Value : string.Empty;
+                ipGeo.CountryCallingCodeKey = regionElement.Attribute("countryCallingCodeKey") != null ? regionElement.Attribute("countryCallingCodeKey").Value : string.Empty;
             }
         }
 
