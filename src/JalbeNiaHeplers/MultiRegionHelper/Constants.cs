@@ -29,7 +29,7 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
         {
             get
             {
-                var res = new IPGeolocationInfoFull
+                return new IPGeolocationInfoFull
                 {
                     Key = "",
                     IPStart = "",
@@ -41,8 +41,6 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
                     CountryCallingCodeKey = "",
                     regionDbEntity = DefaultRegionDbEntity
                 };
-
-                return res;
             }
         }
 

@@ -33,9 +33,7 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
 
             var domain = Constants.BaseHost + "." + region;
             var dbConnectionStringKey = region == Constants.BaseHostingRegion ? Constants.baseDbConnKeyString : Constants.baseDbConnKeyString + "." + region;
-            var res = new RegionDbEntity(dbKey, region, dbConnectionStringKey, domain);
-
-            return res;
+            return new RegionDbEntity(dbKey, region, dbConnectionStringKey, domain);
         }
 
         public string GetRegionKey()
@@ -52,9 +50,7 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
         public RegionDbEntity GetRegionDbEntityByRegionKey(string regionKey)
         {
             var dbKey = GetDbKeyByRegionKey(regionKey);
-            var res = GetRegionDbEntityByDbKey(dbKey);
-
-            return res;
+            return GetRegionDbEntityByDbKey(dbKey);
         }
 
         public IPGeolocationInfoFull GetIPGeolocationInfoFull()
