@@ -10,13 +10,13 @@ namespace EVBERA.JalbeNia.MultiRegionHelper
     {
         protected readonly ILog _log = LogManager.GetLogger("EVBERA.MultiRegionHelper");
 
-        private static MultiRegionHelper _regionDbIdHelper = new MultiRegionHelper();
+        private static MultiRegionHelper _instance = new MultiRegionHelper();
 
         public static MultiRegionHelper Instance
         {
             get
             {
-                return _regionDbIdHelper;
+                return _instance;
             }
         }
 
